@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ValdeFen.GameBoost;
-using MiniJSON;
+using ValdeFen.GameBoost.MiniJSON;
+using MiniJSON = ValdeFen.GameBoost.MiniJSON;
 
 
 public class Game : MonoBehaviour {
@@ -539,7 +540,7 @@ public class Game : MonoBehaviour {
 	{
 		numberOfSpins++;
 		totalCreditsBet += bet;
-		totalCreditsWon += bet*won;
+		totalCreditsWon += won;
 		if (won <= 0 && !CanBet()) {
 			int secondsLeft = Math.Max(RefillTime - GetCurrentTime(), 0);
 			Debug.Log("Sending bustout, second left: " + secondsLeft);

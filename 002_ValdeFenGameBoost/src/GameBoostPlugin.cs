@@ -225,7 +225,7 @@ namespace ValdeFen.GameBoost
 				NativeMethodsHelper.Instance.GameBoost_SetPlatformTimeZoneMs(platformTimeZoneMs);
 			}
 
-			int resultCode = NativeMethodsHelper.Instance.GameBoost_Unity_BeginSession(directory, directory.Length, wtAppID, wtAppID.Length, SKU, SKU.Length,
+			int resultCode = NativeMethodsHelper.Instance.GameBoost_Unity_BeginSession(directory, directory.Length, SKU, SKU.Length, wtAppID, wtAppID.Length,
 				overrideLanguage, overrideLanguage.Length, overrideCountry, overrideCountry.Length, overrideTimeZoneMs);
 
 			if (resultCode == (int)GameBoostPlugin.ResultCode.FileAccessError)

@@ -53,8 +53,8 @@ namespace ValdeFen.GameBoost
             lock (_lock)
             {
                 Dictionary<string, object> error = (Dictionary<string, object>)Json.Deserialize(errorJson);
-                bool fromNetwork = (int)error["fromNetwork"] == 1;
-                int resultCode = (int)error["resultCode"];
+                bool fromNetwork = ((long)error["fromNetwork"] != 0);
+                int resultCode = (int)(long)error["resultCode"];
                 if (fromNetwork)
                 {
                     return;

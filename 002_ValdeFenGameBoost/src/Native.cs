@@ -288,7 +288,7 @@ namespace ValdeFen.GameBoost
 	// BEGIN AUTO_GENERATED_NATIVE_METHODS_HELPER_INTRFACE
 	// DO NOT EDIT MANUALLY, IT WILL BE OVERWRITTEN
 	//
-	internal interface NativeMethodsHelperBase
+	internal interface INativeMethodsHelperBase
 	{
 	
 		void GameBoost_NOP();

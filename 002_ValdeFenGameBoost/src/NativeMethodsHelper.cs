@@ -6,7 +6,7 @@ namespace ValdeFen.GameBoost
 	/// <summary>
 	/// Base abstract class that defines abstract members for accessing native methods.
 	/// </summary>
-	abstract class NativeMethodsHelperBase
+	abstract class NativeMethodsHelperBase : INativeMethodsHelperBase
 	{
 		// Base
 		public abstract void GameBoost_NOP();
