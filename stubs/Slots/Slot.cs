@@ -14,6 +14,7 @@
  *
  * A spin: ready -> spinning -> snapping (reels land one by one) -> playingwins (the win counts off
  * into the shown balance) -> ready. OnSpinDone(credits won, total bet) is raised when the reels are in.
+ * OnAnticipationScatterBegin is declared for its listeners and never raised.
  */
 using System;
 using System.Collections.Generic;
@@ -185,6 +186,11 @@ public class Slot : MonoBehaviour
 				SetState(SlotState.ready);
 			break;
 		}
+	}
+
+	void OnGUI()
+	{
+		if (OnSlotGUI != null) OnSlotGUI(state);
 	}
 
 	void Land(int r)
