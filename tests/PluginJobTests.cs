@@ -123,7 +123,7 @@ public class PluginJobTests : TestScene
 	}
 
 	[Fact]
-	public void IapReceiptIsRedeemedAndAnEmptyOneReported()
+	public void IapReceiptsThatNoStoreIssuedAreRefused()
 	{
 		Begin();
 		string token = SignIn("iap-player");
@@ -133,7 +133,7 @@ public class PluginJobTests : TestScene
 		Plugin.AsyncRedeemIAPReceiptWithVault(token, "google", "", "signature");
 		Run(0.1f);
 
-		Assert.Equal(new[] { "redeemed", "iap InvalidArgument" }, seen);
+		Assert.Equal(new[] { "iap NotAllowed", "iap InvalidArgument" }, seen);
 	}
 
 	[Fact]

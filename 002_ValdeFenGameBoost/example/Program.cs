@@ -58,7 +58,7 @@ static class Program
 		events.VaultBlobSetEvent += key => Console.WriteLine("blob set: " + key);
 		events.VaultBlobKeysRetrievedEvent += keys => Console.WriteLine("blob keys: " + string.Join(", ", keys));
 		events.VaultBlobRetrievedEvent += (key, value, version) => Console.WriteLine("blob " + key + " = " + value + " (version " + version + ")");
-		events.VaultIapReceiptRedemptionEvent += () => Console.WriteLine("IAP receipt redeemed");
+		events.VaultIapReceiptErrorEvent += (fromNetwork, code) => Console.WriteLine("IAP receipt refused: " + (GameBoostPlugin.ResultCode)code);
 		events.PushNotificationReceivedEvent += (id, title, message, data, json) => Console.WriteLine("push notification " + id + ": " + title + " - " + message + " [" + data + "]");
 		events.LocalNotificationReceivedEvent += (document, json) => Console.WriteLine("local notification " + document + ": " + json);
 

@@ -25,7 +25,7 @@
 
 enum Result {
 	Success = 0, InvalidAuth = 3, UsernameAlreadyRegistered = 4, InvalidRequest = 6, InvalidArgument = 9,
-	NotBegun = 11, AlreadyBegun = 12, FileAccessError = 15, DataAbsent = 65537, NoSuchVaultRecord = 131073,
+	NotBegun = 11, AlreadyBegun = 12, NotAllowed = 13, FileAccessError = 15, DataAbsent = 65537, NoSuchVaultRecord = 131073,
 	VaultNotInitialized = 131074, NoMessage = 163841, BadClick = 163842
 };
 
@@ -602,7 +602,8 @@ API int GameBoost_Vault_AsyncRedeemIAPReceipt(const char* token, int tokenLength
 	if (!begun) return NotBegun;
 	if (!playerOf(token, tokenLength)) post("OnVaultIapReceiptError", error(true, InvalidAuth));
 	else if (S(receipt, receiptLength).empty()) post("OnVaultIapReceiptError", error(false, InvalidArgument));
-	else post("OnVaultIapReceiptRedemption", "");
+	// Store receipts are not checked here: no store issued one (the billing stand-in never answers paid).
+	else post("OnVaultIapReceiptError", error(true, NotAllowed));
 	return Success;
 }
 
