@@ -15,8 +15,8 @@ public class ScreenClamp : MonoBehaviour
 		Vector3 screenTR = MyCamera.ViewportToWorldPoint(new Vector2(1,1));
 		
 		float offsetX = 0;
-		float left = transform.position.x+localBounds.min.x;
-		float right = transform.position.x+localBounds.max.x;
+		float left = localBounds.min.x;
+		float right = localBounds.max.x;
 		if(right>screenTR.x)
 		{
 			offsetX = screenTR.x-right;
@@ -28,8 +28,8 @@ public class ScreenClamp : MonoBehaviour
 		
 		
 		float offsetY = 0;
-		float top = transform.position.y+localBounds.max.y;
-		float bottom = transform.position.y+localBounds.min.y;
+		float top = localBounds.max.y;
+		float bottom = localBounds.min.y;
 		if(top>screenTR.y)
 		{
 			offsetY = screenTR.y-top;
