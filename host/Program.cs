@@ -22,7 +22,7 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		string dataDir = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "WildWestSlots");
+		string dataDir = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "SlotGame");
 		string serverData = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "GameBoostServer.txt");
 		GameScene.Build(dataDir, serverData);
 
