@@ -63,16 +63,16 @@ public static class GameScene
 		Button("Collect", award.frame, award.gameObject, "Collect");
 
 		// Resources: the bust-out timer and the special offer.
-		MessageDialog timer = Message("TimerDialog", shade, EngineDriver.Prefab("TimerDialog").transform);
+		MessageDialog timer = Message("TimerDialog", shade, EngineDriver.Prefab("TimerDialog"));
 		timer.Title = "Free chips in";
 		Button("RedeemButton", timer.frame, timer.gameObject, "Accept").gameObject.AddComponent<tk2dSprite>();
 		Button("BuyChipsButton", timer.frame, timer.gameObject, "Reject");
-		EngineDriver.RegisterPrefab("TimerDialog", timer.transform.parent.gameObject);
-		DialogInterface offer = Dialog<DialogInterface>("Offer", shade, EngineDriver.Prefab("SpecialOfferDialog").transform, true);
+		EngineDriver.RegisterPrefab("TimerDialog", timer.gameObject);
+		DialogInterface offer = Dialog<DialogInterface>("SpecialOfferDialog", shade, null, true, EngineDriver.Prefab("SpecialOfferDialog"));
 		Text("OfferTitle", offer.frame, "Special Offer!");
 		Purchase("OfferButton", offer.frame).itemID = "com.valdefen.wildwestslots.300ksale";
 		Button("CloseOffer", offer.frame, offer.gameObject, "Hide");
-		EngineDriver.RegisterPrefab("SpecialOfferDialog", offer.transform.parent.gameObject);
+		EngineDriver.RegisterPrefab("SpecialOfferDialog", offer.gameObject);
 
 		Text("LoadingText", Make("LoadingScreen", null, true).transform, "Loading...");
 
@@ -212,10 +212,10 @@ public static class GameScene
 		return button;
 	}
 
-	/// <summary>A dialog sliding up from the bottom to the centre, with a frame whose mesh gives its size.</summary>
-	static T Dialog<T>(string name, BackShade shade, Transform parent, bool active) where T : Dialog
+	/// <summary>A dialog sliding up from the bottom to the centre, with a frame whose mesh gives its size; on prefab when given.</summary>
+	static T Dialog<T>(string name, BackShade shade, Transform parent, bool active, GameObject prefab = null) where T : Dialog
 	{
-		GameObject go = Make(name, parent, active);
+		GameObject go = prefab ?? Make(name, parent, active);
 		T dialog = go.AddComponent<T>();
 		dialog.shade = shade;
 		dialog.location = global::Dialog.Location.CENTER;
@@ -226,9 +226,9 @@ public static class GameScene
 		return dialog;
 	}
 
-	static MessageDialog Message(string name, BackShade shade, Transform parent)
+	static MessageDialog Message(string name, BackShade shade, GameObject prefab)
 	{
-		MessageDialog dialog = Dialog<MessageDialog>(name, shade, parent, parent != null);
+		MessageDialog dialog = Dialog<MessageDialog>(name, shade, null, false, prefab);
 		foreach (string field in new[] { "TitleContainer", "MessageContainer" })
 			typeof(MessageDialog).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, Text(field.Replace("Container", ""), dialog.frame, ""));
 		return dialog;

@@ -53,11 +53,9 @@ public class GameLogicTests : TestScene
 
 	int Count(string text) { return Log.ToString().Split('\n').Count(l => l.Contains(text)); }
 
-	// The host's whole game on the server data beside the tests, with no session or billing handler left by earlier tests.
+	// The host's whole game on the server data beside the tests, with no billing handler left by earlier tests.
 	static void BuildGame()
 	{
-		try { GameBoostPlugin.Instance.EndSession(); }
-		catch (InvalidOperationException) { }
 		foreach (string e in new[] { "onBillerReady", "onPurchaseComplete", "onPurchaseFailed", "onPurchaseCancelled", "onTransactionsRestored" })
 			typeof(Unibiller).GetField(e, Hidden).SetValue(null, null);
 		GameScene.Build(EngineDriver.PersistentDataPath, Path.Combine(AppContext.BaseDirectory, "GameBoostServer.txt"));

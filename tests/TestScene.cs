@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
+using ValdeFen.GameBoost;
 using Xunit;
 
 // The engine stand-in holds one global scene, so tests run one at a time, each on a fresh scene.
@@ -15,6 +17,15 @@ public abstract class TestScene : IDisposable
 	{
 		EngineDriver.PersistentDataPath = Directory.CreateTempSubdirectory("scene").FullName;
 		EngineDriver.NewScene();
+		// Tests share one process: no plugin session is left open by an earlier test, nor a handler of a destroyed
+		// object on the slot's static events (InsufficientCreditsDialog never takes its own off).
+		try { GameBoostPlugin.Instance.EndSession(); }
+		catch (InvalidOperationException) { }
+		foreach (FieldInfo field in typeof(Slot).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+			if (field.GetValue(null) is Delegate handlers)
+				foreach (Delegate handler in handlers.GetInvocationList())
+					if (handler.Target is UnityEngine.Object target && target == null)
+						field.SetValue(null, Delegate.Remove((Delegate)field.GetValue(null), handler));
 		Console.SetOut(Log);
 	}
 
