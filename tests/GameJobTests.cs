@@ -281,9 +281,12 @@ public class GameJobTests : TestScene
 		Assert.Equal("A stack of 20,000 chips", Shown("Description")[0]);
 
 		Tap("Chips1");
+		Assert.Equal("Purchasing...", One("Caption"));
 		Run(1);
 		Assert.Equal("Purchase Failed!", One("Caption"));
-		Run(3);
+		Run(1);
+		Assert.Equal("Purchase Failed!", One("Caption"));
+		Run(1.5f);
 		Assert.Empty(Shown("Caption"));
 		Assert.Equal(N(5000), One("Balance"));
 		Assert.Equal(0, Count("purchase complete"));

@@ -237,30 +237,6 @@ public class GameLogicTests : TestScene
 	// ---- StoreDialog ----
 
 	[Fact]
-	public void StoreDialogShowsAnUnpaidPurchaseAsFailedThenHidesAfterTheHoldTime()
-	{
-		BuildGame();
-		int credits = Slot.Instance.refs.credits.credits;
-		Tap("getCoinsButton");
-		Tap("Chips1");
-		StoreDialog store = StoreDialog.Instance;
-		Assert.True(store.gameObject.activeSelf);
-		Assert.True(store.PurchaseInProgress);
-		Assert.Equal("Purchasing...", store.captionTextMesh.text);
-
-		Run(0.6f);
-		Assert.Equal("Purchase Failed!", store.captionTextMesh.text);
-		Run(1.8f);
-		Assert.True(store.gameObject.activeSelf);
-		Run(0.8f);
-		Assert.False(store.gameObject.activeSelf);
-		Assert.False(store.PurchaseInProgress);
-		Assert.Equal(credits, Slot.Instance.refs.credits.credits);
-		Assert.DoesNotContain("purchase complete", Log.ToString());
-		Assert.Equal(1, PlayerPrefs.GetInt("BannerAdsEnabled", 1));
-	}
-
-	[Fact]
 	public void StoreDialogCreditsAPaidPurchaseBySkuRemovesBannerAdsAndRunsTheAction()
 	{
 		BuildGame();
