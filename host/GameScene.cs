@@ -13,7 +13,7 @@ public static class GameScene
 {
 	/// <summary>The scene's roots and the clones the game makes of its prefabs, in the order the screen lists them.</summary>
 	public static readonly string[] Roots = { "LoadingScreen", "UI(Clone)", "Slot(Clone)", "MessageDialog", "AwardDialog", "TimerDialog(Clone)",
-		"SpecialOfferDialog(Clone)", "ChipStore", "StoreDialog", "Paytable" };
+		"SpecialOfferDialog(Clone)", "ChipStore", "StoreDialog" };
 
 	static readonly string[] SymbolNames = { "CHERRY", "BAR", "SEVEN", "BELL", "HORSESHOE", "SHERIFF" };
 

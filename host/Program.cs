@@ -104,10 +104,9 @@ public static class Program
 			if (go == null)
 				continue;
 			var texts = new List<(string name, string text, Vector3 at)>();
-			foreach (tk2dTextMesh mesh in go.transform.GetComponentsInChildren<tk2dTextMesh>())
-				texts.Add((mesh.gameObject.name, mesh.text, mesh.transform.localPosition));
-			foreach (TextMesh mesh in go.transform.GetComponentsInChildren<TextMesh>())
-				texts.Add((mesh.gameObject.name, mesh.text, mesh.transform.localPosition));
+			foreach (Component mesh in go.transform.GetComponentsInChildren<Component>())
+				if (mesh is tk2dTextMesh || mesh is TextMesh)
+					texts.Add((mesh.gameObject.name, (mesh as tk2dTextMesh)?.text ?? ((TextMesh)mesh).text, mesh.transform.localPosition));
 			string buttons = string.Join(", ", go.transform.GetComponentsInChildren<tk2dUIItem>().Where(b => b.enabled).Select(b => b.gameObject.name));
 			if (buttons.Length > 0)
 				texts.Add(("buttons", buttons, Vector3.zero));
