@@ -163,6 +163,7 @@ public class GameLogicTests : TestScene
 		Assert.Equal("e", Text(a.transform));
 		Run(0.6f);
 		Assert.True(big == null);
+		Assert.Equal(-0.5f, a.transform.localPosition.y, 3);
 		Assert.Equal(1f, a.transform.localScale.x, 3);
 		Assert.Equal(1f, a.GetComponent<tk2dTextMesh>().color.a, 3);
 	}

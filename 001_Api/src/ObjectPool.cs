@@ -1,7 +1,7 @@
 /*
  * Keeps inactive copies of prefabs for reuse. Spawn hands out a recycled copy of the prefab,
- * activated, or instantiates a new one; Recycle deactivates a spawned object and keeps it for the
- * next Spawn of its prefab, and destroys an object that no pool made.
+ * activated at the prefab's scale, or instantiates a new one; Recycle deactivates a spawned object
+ * and keeps it for the next Spawn of its prefab, and destroys an object that no pool made.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,6 +31,8 @@ public static class ObjectPool {
 		if (obj == null){
 			obj = Create(prefab.gameObject);
 		}
+		// a reused copy comes back at the prefab's size, whatever size it was recycled at
+		obj.transform.localScale = prefab.transform.localScale;
 		obj.SetActive(true);
 		return obj.GetComponent<T>();
 	}
