@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using ValdeFen.GameBoost;
@@ -48,14 +47,6 @@ public class GameJobTests : TestScene
 
 	static int Now() { return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds; }
 
-	// What the host's tap does.
-	static void Tap(string name)
-	{
-		GameObject button = GameObject.Find(name);
-		Assert.True(button != null, "no button named " + name + " on the screen");
-		button.SendMessage("SimulateClick");
-	}
-
 	static string Screen { get { return Program.ScreenText(); } }
 
 	// The texts the screen shows under that object name, in screen order.
@@ -71,8 +62,6 @@ public class GameJobTests : TestScene
 	static int Number(string name) { return int.Parse(One(name), NumberStyles.AllowThousands, CultureInfo.CurrentCulture); }
 
 	static string N(int n) { return n.ToString("N0", CultureInfo.CurrentCulture); }
-
-	int Count(string line) { return Regex.Matches(Log.ToString(), Regex.Escape(line)).Count; }
 
 	// No script failed along the way: the stand-in logs an exception or a Debug.LogError as "ERROR: ...".
 	void NoErrors() { Assert.DoesNotContain("ERROR", Log.ToString()); }

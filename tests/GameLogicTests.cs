@@ -51,8 +51,6 @@ public class GameLogicTests : TestScene
 
 	static void Frame() { EngineDriver.Frame(1f / 60); }
 
-	int Count(string text) { return Log.ToString().Split('\n').Count(l => l.Contains(text)); }
-
 	// The host's whole game on the server data beside the tests, with no billing handler left by earlier tests.
 	static void BuildGame()
 	{
@@ -62,7 +60,6 @@ public class GameLogicTests : TestScene
 		Run(1);
 	}
 
-	static void Tap(string button) { GameObject.Find(button).SendMessage("SimulateClick"); }
 
 	// ---- PaytableBox ----
 

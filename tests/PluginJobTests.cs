@@ -16,12 +16,6 @@ public class PluginJobTests : TestScene
 
 	static GameBoostCallbackHandler Events { get { return Plugin.CallbackHandler; } }
 
-	static void EndAnySession()
-	{
-		try { Plugin.EndSession(); }
-		catch (InvalidOperationException) { }
-	}
-
 	static void Begin()
 	{
 		EndAnySession();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using ValdeFen.GameBoost;
 using Xunit;
@@ -19,8 +20,7 @@ public abstract class TestScene : IDisposable
 		EngineDriver.NewScene();
 		// Tests share one process: no plugin session is left open by an earlier test, nor a handler of a destroyed
 		// object on the slot's static events (InsufficientCreditsDialog never takes its own off).
-		try { GameBoostPlugin.Instance.EndSession(); }
-		catch (InvalidOperationException) { }
+		EndAnySession();
 		foreach (FieldInfo field in typeof(Slot).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
 			if (field.GetValue(null) is Delegate handlers)
 				foreach (Delegate handler in handlers.GetInvocationList())
@@ -32,6 +32,26 @@ public abstract class TestScene : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
+	}
+
+	protected static void EndAnySession()
+	{
+		try { GameBoostPlugin.Instance.EndSession(); }
+		catch (InvalidOperationException) { }
+	}
+
+	/// <summary>What the host's tap does.</summary>
+	protected static void Tap(string name)
+	{
+		GameObject button = GameObject.Find(name);
+		Assert.True(button != null, "no button named " + name + " on the screen");
+		button.SendMessage("SimulateClick");
+	}
+
+	/// <summary>How often the log holds that text.</summary>
+	protected int Count(string text)
+	{
+		return Regex.Matches(Log.ToString(), Regex.Escape(text)).Count;
 	}
 
 	/// <summary>Runs frames of 1/60 s for the given game time.</summary>
