@@ -308,12 +308,14 @@ public class GameJobTests : TestScene
 	public void AnalyticsSendTheSessionsStatsOnFocusOffAndQuitAndTheBustout()
 	{
 		Saved(100);
-		Launch();
+		GameScene.Build(EngineDriver.PersistentDataPath, Shipped);
+		GameObject.Find("Game").GetComponent<Game>().SlotPrefab.GetComponent<Slot>().seed = 2;
+		Run(1);
 		EngineDriver.Focus(false);
 		Assert.Contains("WTA event Game/End spins=0 rebuy_amt=0 total_bet_amt=0 total_won=0 end_balance=100\n", Log.ToString());
 		EngineDriver.Focus(true);
 
-		// One line of 100 until the player busts.
+		// One line of 100 until the player busts, on reels that land the same way each run.
 		for (int i = 0; i < 4; i++)
 			Tap("LinesDownButton");
 		int spins = 0;
