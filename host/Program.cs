@@ -36,7 +36,7 @@ public static class Program
 		}) { IsBackground = true }.Start();
 
 		Stopwatch clock = Stopwatch.StartNew();
-		long frames = 0;
+		long frames = 0, commandFrame = -1;
 		double waitUntil = 0;
 		while (true)
 		{
@@ -45,7 +45,8 @@ public static class Program
 				EngineDriver.Frame(1f / 60);
 				frames++;
 			}
-			if (clock.Elapsed.TotalSeconds >= waitUntil)
+			// A frame runs between two commands, as between a player's taps.
+			if (frames > commandFrame && clock.Elapsed.TotalSeconds >= waitUntil)
 			{
 				if (commands.TryTake(out string command))
 				{
@@ -54,6 +55,7 @@ public static class Program
 						continue;
 					if (!Run(words, ref waitUntil, clock.Elapsed.TotalSeconds))
 						break;
+					commandFrame = frames;
 				}
 				else if (commands.IsCompleted)
 					break;
@@ -77,9 +79,13 @@ public static class Program
 					button.SendMessage("SimulateClick");
 				break;
 			case "wait":
-				waitUntil = now + double.Parse(argument, CultureInfo.InvariantCulture);
+				if (!double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds))
+					goto default;
+				waitUntil = now + seconds;
 				break;
 			case "focus":
+				if (argument != "on" && argument != "off")
+					goto default;
 				EngineDriver.Focus(argument == "on");
 				break;
 			case "screen":
