@@ -62,7 +62,7 @@ static class Program
 		events.PushNotificationReceivedEvent += (id, title, message, data, json) => Console.WriteLine("push notification " + id + ": " + title + " - " + message + " [" + data + "]");
 		events.LocalNotificationReceivedEvent += (document, json) => Console.WriteLine("local notification " + document + ": " + json);
 
-		plugin.BeginSession(Application.persistentDataPath, "wildwestslots", "com.valdefen.wildwestslots");
+		plugin.BeginSession(Application.persistentDataPath, "example-app", "com.example.game");
 
 		plugin.AsyncPRSAuthWithUsername("example", "alice", "secret");
 		plugin.AsyncPRSAuthWithUsername("example", "bob", "secret");
