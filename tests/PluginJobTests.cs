@@ -53,8 +53,15 @@ public class PluginJobTests : TestScene
 		var again = Assert.Throws<InvalidOperationException>(() => Plugin.BeginSession(EngineDriver.PersistentDataPath, "tests", "sku"));
 		Assert.Equal("Already begun", again.Message);
 
+		// Content changed on the server during the session arrives with a refresh.
+		Plugin.Devel_LoadConfigString("config sc-offers {\"launches_per_offer\": \"3\"}\nappversion 1.1 GOOGLE market://new");
+		Plugin.NetworkRefresh();
+		Plugin.Devel_LoadConfigFile(Path.Combine(AppContext.BaseDirectory, "GameBoostServer.txt"));
+		Run(0.1f);
+		Assert.Equal(new[] { "configs sc-offers", "version 1.1 GOOGLE market://new" }, seen.GetRange(3, 2));
+
 		Plugin.EndSession();
-		Assert.Equal("Not begun", Assert.Throws<InvalidOperationException>(() => Plugin.AsyncGetVaultBlobKeys("token")).Message);
+		Assert.Equal("Not begun", Assert.Throws<InvalidOperationException>(() => Plugin.NetworkRefresh()).Message);
 		Assert.Throws<IOException>(() => Plugin.BeginSession(Path.Combine(EngineDriver.PersistentDataPath, "missing"), "tests", "sku"));
 		Assert.Contains("Could not write to path", Log.ToString());
 	}

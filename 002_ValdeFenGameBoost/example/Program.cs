@@ -89,6 +89,11 @@ static class Program
 		EngineDriver.Tap(Screen.width / 2, Screen.height / 2);
 		Frames(90);
 
+		// The server's content changes during the session: a refresh fetches it again.
+		plugin.Devel_LoadConfigString("config sc-offers {\"launches_per_offer\": \"3\"}\nappversion 1.1 GOOGLE market://details?id=com.example.game");
+		plugin.NetworkRefresh();
+		Frames(1);
+
 		GameBoostMultiplayerPlugin multiplayer = GameBoostMultiplayerPlugin.Instance;
 		multiplayer.Init(Host, Port, token);
 		var bob = new GameBoostMultiplayerPlugin.PlayerReference { PrincipalType = (int)GameBoostPlugin.PRSPrincipalType.PRS_USERNAME_AUTH, Principal = "bob", PrincipalLength = 3 };

@@ -471,7 +471,25 @@ API int GameBoost_SetOverrideCountry(const char* s, int n) { LOCK; platform["ove
 API int GameBoost_SetOverrideTimeZoneMs(int ms) { LOCK; platform["overrideTimeZoneMs"] = std::to_string(ms); return Success; }
 API int GameBoost_Devel_SetFlags(int flags) { LOCK; platform["develFlags"] = std::to_string(flags); return Success; }
 API int GameBoost_Devel_SetLogLevel(int level) { LOCK; platform["logLevel"] = std::to_string(level); return Success; }
-API int GameBoost_NetworkRefresh() { return Success; }
+// The server's secure configs and app version, as a session fetches them.
+static void fetchContent() {
+	if (server.configs.empty()) post("OnSecureConfigError", error(true, DataAbsent));
+	else {
+		std::string values;
+		for (auto& c : server.configs) values += (values.empty() ? "" : ",") + quote(c.first) + ":" + quote(c.second);
+		post("OnSecureConfigsFound", "{\"fromNetwork\":1,\"values\":{" + values + "}}");
+	}
+	if (!server.hasVersion) post("OnAppVersionError", error(true, DataAbsent));
+	else post("OnAppVersionFound", "{\"fromNetwork\":1,\"installedVersion\":" + quote(platform["appVersion"]) + ",\"bestVersion\":" + quote(server.latest) +
+		",\"updateURL\":" + quote(server.url) + ",\"message\":" + quote(server.store) + "}");
+}
+
+API int GameBoost_NetworkRefresh() {
+	LOCK; load();
+	if (!begun) return NotBegun;
+	fetchContent();
+	return Success;
+}
 
 API int GameBoost_Devel_LoadConfigString(const char* config, int length) { LOCK; return loadServer(S(config, length)); }
 API int GameBoost_Devel_LoadConfigFile(const char* path, int length) { LOCK; return loadFile(S(path, length)); }
@@ -490,15 +508,7 @@ API int GameBoost_Unity_BeginSession(const char* dir, int dirLength, const char*
 	if (countryLength > 0) platform["overrideCountry"] = S(country, countryLength);
 	if (timeZoneMs != -1) platform["overrideTimeZoneMs"] = std::to_string(timeZoneMs);
 
-	if (server.configs.empty()) post("OnSecureConfigError", error(true, DataAbsent));
-	else {
-		std::string values;
-		for (auto& c : server.configs) values += (values.empty() ? "" : ",") + quote(c.first) + ":" + quote(c.second);
-		post("OnSecureConfigsFound", "{\"fromNetwork\":1,\"values\":{" + values + "}}");
-	}
-	if (!server.hasVersion) post("OnAppVersionError", error(true, DataAbsent));
-	else post("OnAppVersionFound", "{\"fromNetwork\":1,\"installedVersion\":" + quote(platform["appVersion"]) + ",\"bestVersion\":" + quote(server.latest) +
-		",\"updateURL\":" + quote(server.url) + ",\"message\":" + quote(server.store) + "}");
+	fetchContent();
 
 	// The device's advertising id: stable for its data directory.
 	unsigned long long h1 = 1469598103934665603ULL, h2 = 7809847782465536322ULL;
@@ -751,11 +761,7 @@ API int GameBoost_Multiplayer_AsyncCreateGame(void* system, const char* data, in
 	std::string ns = principalOf[h->player].substr(0, principalOf[h->player].find('\n'));
 	for (int i = 0; i < numInvitees; i++) {
 		const PlayerReference* ref = invitees[i];
-		std::string tail = "\n" + std::to_string(ref->principalType) + "\n" + S(ref->principal, ref->principalLength);
-		long long id = 0;
-		for (auto& p : principals)
-			if (p.first.size() >= tail.size() && p.first.compare(p.first.size() - tail.size(), tail.size(), tail) == 0) { id = p.second; break; }
-		if (!id) id = playerFor(ns + tail);
+		long long id = playerFor(principalKey(ns, ref->principalType, S(ref->principal, ref->principalLength)));
 		if (!has(g.players, id)) g.players.push_back(id);
 	}
 	if (runCommands(h, g, data, length, *msgId)) games[g.id] = g;
