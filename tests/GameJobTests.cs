@@ -28,10 +28,12 @@ public class GameJobTests : TestScene
 		return path;
 	}
 
-	// A launch of the app on the test's data, as the host starts it, until the loading screen is gone.
-	static void Launch(string server = null)
+	// A launch of the app on the test's data, as the host starts it, until the loading screen is gone; a seed
+	// other than 0 makes the machine's reels land the same way each run.
+	static void Launch(string server = null, int seed = 0)
 	{
 		GameScene.Build(EngineDriver.PersistentDataPath, server ?? Shipped);
+		GameObject.Find("Game").GetComponent<Game>().SlotPrefab.GetComponent<Slot>().seed = seed;
 		Run(1);
 	}
 
@@ -136,7 +138,7 @@ public class GameJobTests : TestScene
 	public void SpinDebitsTheTotalBetSetWithTheBetAndLinesButtonsAndPaysTheWin()
 	{
 		Saved(100000);
-		Launch();
+		Launch(seed: 1);
 		Assert.Equal(new[] { "5", "100", "500" }, new[] { One("Lines"), One("BetPerLine"), One("TotalBet") });
 		Tap("BetUpButton");
 		Tap("LinesDownButton");
@@ -158,6 +160,10 @@ public class GameJobTests : TestScene
 		int won = Number("Win");
 		Assert.Equal(N(75000 + won), One("Balance"));
 		Assert.Equal(75000 + won, PlayerPrefs.GetInt("slot_credits", 0));
+		Assert.NotEqual(0, won);
+		Tap("SpinButton");
+		Run(0.1f);
+		Assert.Equal("0", One("Win"));
 		NoErrors();
 	}
 
@@ -308,14 +314,12 @@ public class GameJobTests : TestScene
 	public void AnalyticsSendTheSessionsStatsOnFocusOffAndQuitAndTheBustout()
 	{
 		Saved(100);
-		GameScene.Build(EngineDriver.PersistentDataPath, Shipped);
-		GameObject.Find("Game").GetComponent<Game>().SlotPrefab.GetComponent<Slot>().seed = 2;
-		Run(1);
+		Launch(seed: 2);
 		EngineDriver.Focus(false);
 		Assert.Contains("WTA event Game/End spins=0 rebuy_amt=0 total_bet_amt=0 total_won=0 end_balance=100\n", Log.ToString());
 		EngineDriver.Focus(true);
 
-		// One line of 100 until the player busts, on reels that land the same way each run.
+		// One line of 100 until the player busts.
 		for (int i = 0; i < 4; i++)
 			Tap("LinesDownButton");
 		int spins = 0;

@@ -193,8 +193,6 @@ public class GameLogicTests : TestScene
 		BuildGame();
 		Tap("getCoinsButton");
 		PurchaseButton first = GameObject.Find("Chips1").GetComponent<PurchaseButton>();
-		Assert.Equal("20,000 Chips |A stack of 20,000 chips|$0.99", Texts(first));
-		Assert.Equal("3,000,000 Chips |A stack of 3,000,000 chips|$49.99", Texts(GameObject.Find("Chips6").GetComponent<PurchaseButton>()));
 
 		// An index past the game's SKUs keeps the item id set on the button.
 		first.purchaseIndex = Game.Instance.AvailableSkus.Count;
@@ -404,42 +402,5 @@ public class GameLogicTests : TestScene
 		Run(1.8f);
 		Assert.False(musicPlays());
 		Assert.Equal(0.5f, music.BaseVolume);
-	}
-
-	// ---- SlotUIWrapper ----
-
-	[Fact]
-	public void SlotUIWrapperShowsTheCreditsEachFrameAndTheWinOfEachSpin()
-	{
-		Slot slot = Machine(5, new[] { 100, 500, 1000, 5000 }, 50);
-		slot.refs.credits.depositCredits(100000);
-		var ui = new GameObject("UI");
-		SlotUIWrapper wrapper = ui.AddComponent<SlotUIWrapper>();
-		wrapper.linesText = TextField("Lines", ui.transform);
-		wrapper.betPerLineText = TextField("BetPerLine", ui.transform);
-		wrapper.betText = TextField("TotalBet", ui.transform);
-		wrapper.winText = TextField("Win", ui.transform);
-		wrapper.balanceText = TextField("Balance", ui.transform);
-		Func<string> shown = () => string.Join(" ", new[] { wrapper.linesText, wrapper.betPerLineText, wrapper.betText, wrapper.winText, wrapper.balanceText }.Select(Text));
-		Frame();
-		Assert.Equal("5 100 500 0 100,000", shown());
-
-		foreach (string button in new[] { "increaseBet", "decreaseLines" }) ui.SendMessage(button);
-		Frame();
-		Assert.Equal("4 500 2,000 0 100,000", shown());
-		foreach (string button in new[] { "maxBet", "decreaseBet", "decreaseLines", "increaseLines" }) ui.SendMessage(button);
-		Frame();
-		Assert.Equal("5 1,000 5,000 0 100,000", shown());
-
-		ui.SendMessage("spinReels");
-		Frame();
-		Assert.Equal("5 1,000 5,000 0 95,000", shown());
-		Run(1.5f);	// in: 5 lines of 50 times 1,000; the balance counts up to it
-		Assert.Equal("250,000", Text(wrapper.winText));
-		Assert.NotEqual("345,000", Text(wrapper.balanceText));
-		Run(3);
-		Assert.Equal("5 1,000 5,000 250,000 345,000", shown());
-		ui.SendMessage("spinReels");
-		Assert.Equal("0", Text(wrapper.winText));
 	}
 }

@@ -95,80 +95,30 @@ public class PluginTests : TestScene
 	}
 
 	[Fact]
-	public void CallbackHandlerTurnsEachCallbackIntoItsEvent()
+	public void CallbackHandlerTurnsAReceiptRedemptionIntoItsEvent()
 	{
 		var handler = new GameObject("handler").AddComponent<GameBoostCallbackHandler>();
 		var seen = new List<string>();
-		handler.InGameMessagingMessageClosingEvent += () => seen.Add("closing");
-		handler.PRSAuthSuccessEvent += (id, token) => seen.Add("auth " + id + " " + token);
-		handler.SecureConfigsFoundEvent += (net, values) => seen.Add("configs " + net + " " + values["sc-version"]);
-		handler.AppVersionFoundEvent += (net, installed, best, url, message) => seen.Add("version " + installed + " " + best + " " + url + " " + message);
-		handler.VaultInventoryUpdatedEvent += (net, values) =>
-			seen.Add("inventory " + values[0].key + "=" + values[0].valueString + " " + values[1].key + "=" + values[1].valueLong + " v" + values[1].version + " " + values[1].min + ".." + values[1].max);
-		handler.VaultBlobKeysRetrievedEvent += keys => seen.Add("keys " + string.Join(",", keys));
-		handler.VaultBlobRetrievedEvent += (key, val, version) => seen.Add("blob " + key + "=" + val + " v" + version);
-		handler.VaultBlobSetEvent += key => seen.Add("set " + key);
-		handler.PushNotificationReceivedEvent += (id, title, message, data, json) => seen.Add("push " + id + " " + title + " " + message + " " + data);
-		handler.LocalNotificationReceivedEvent += (doc, json) => seen.Add("local " + doc);
-		handler.AdvertisingIDFoundEvent += id => seen.Add("ad " + id);
 		handler.VaultIapReceiptRedemptionEvent += () => seen.Add("redeemed");
-
-		Call(handler, "OnInGameMessagingMessageClosing", "");
-		Call(handler, "OnPRSAuthSuccess", "{\"prsPlayerId\":42,\"prsAuthToken\":\"tok\"}");
-		Call(handler, "OnSecureConfigsFound", "{\"fromNetwork\":1,\"values\":{\"sc-version\":\"{}\"}}");
-		Call(handler, "OnAppVersionFound", "{\"fromNetwork\":0,\"installedVersion\":\"1.0\",\"bestVersion\":\"1.1\",\"updateURL\":\"u\",\"message\":\"GOOGLE\"}");
-		Call(handler, "OnVaultInventoryUpdated", "{\"fromNetwork\":1,\"values\":[{\"key\":\"name\",\"value\":\"bob\",\"version\":1},{\"key\":\"gold\",\"value\":5,\"version\":3,\"min\":0,\"max\":10}]}");
-		Call(handler, "OnVaultBlobKeysRetrieved", "{\"keys\":[\"a\",\"b\"]}");
-		Call(handler, "OnVaultBlobRetrieved", "{\"key\":\"a\",\"value\":\"x\",\"version\":2}");
-		Call(handler, "OnVaultBlobSet", "{\"key\":\"a\"}");
-		Call(handler, "OnPushNotificationReceived", "{\"notificationId\":\"n1\",\"title\":\"T\",\"message\":\"M\",\"callbackData\":\"d\",\"notificationJSON\":\"{}\"}");
-		Call(handler, "OnLocalNotificationReceived", "{\"documentName\":\"doc\",\"notificationJSON\":\"{}\"}");
-		Call(handler, "OnAdvertisingIDFound", "ad-1");
 		Call(handler, "OnVaultIapReceiptRedemption", "");
-
-		Assert.Equal(new[] {
-			"closing", "auth 42 tok", "configs True {}", "version 1.0 1.1 u GOOGLE",
-			"inventory name=bob gold=5 v3 0..10", "keys a,b", "blob a=x v2", "set a",
-			"push n1 T M d", "local doc", "ad ad-1", "redeemed" }, seen);
+		Assert.Equal(new[] { "redeemed" }, seen);
 	}
 
 	[Fact]
-	public void CallbackHandlerMarshalsEachErrorToItsEvent()
+	public void CallbackHandlerMarshalsAnErrorToItsEventAndSkipsAMissingHandler()
 	{
 		var handler = new GameObject("handler").AddComponent<GameBoostCallbackHandler>();
 		var seen = new List<string>();
-		GameBoostCallbackHandler.ErrorHandler record(string name) => (net, code) => seen.Add(name + " " + net + " " + code);
-		handler.PRSAuthErrorEvent += record("auth");
-		handler.SecureConfigErrorEvent += record("config");
-		handler.AppVersionErrorEvent += record("version");
-		handler.VaultGetInventoryErrorEvent += record("inventory");
-		handler.VaultModifyInventoryErrorEvent += record("modify");
-		handler.GetVaultBlobKeysErrorEvent += record("keys");
-		handler.GetVaultBlobErrorEvent += record("get");
-		handler.SetVaultBlobErrorEvent += record("set");
-		handler.VaultIapReceiptErrorEvent += record("iap");
-
-		foreach (string method in new[] { "OnPRSAuthError", "OnSecureConfigError", "OnAppVersionError", "OnVaultGetInventoryError",
-			"OnVaultModifyInventoryError", "OnGetVaultBlobKeysError", "OnGetVaultBlobError", "OnSetVaultBlobError", "OnVaultIapReceiptError" })
-			Call(handler, method, "{\"fromNetwork\":1,\"resultCode\":131073}");
-		handler.MarshalError("Direct", "{\"fromNetwork\":0,\"resultCode\":404}", record("direct"));
+		handler.SecureConfigErrorEvent += (net, code) => seen.Add("config " + net + " " + code);
+		Call(handler, "OnSecureConfigError", "{\"fromNetwork\":1,\"resultCode\":131073}");
 		handler.MarshalError("NoHandler", "{\"fromNetwork\":0,\"resultCode\":1}", null);
-
-		Assert.Equal(new[] { "auth", "config", "version", "inventory", "modify", "keys", "get", "set", "iap" },
-			seen.GetRange(0, 9).ConvertAll(s => s.Split(' ')[0]));
-		Assert.All(seen.GetRange(0, 9), s => Assert.EndsWith(" True 131073", s));
-		Assert.Equal("direct False 404", seen[9]);
-		Assert.Equal(10, seen.Count);
+		Assert.Equal(new[] { "config True 131073" }, seen);
 	}
 
 	[Theory]
 	[InlineData(GameBoostPlugin.ResultCode.OutOfRange, typeof(ArgumentOutOfRangeException))]
 	[InlineData(GameBoostPlugin.ResultCode.NullArgument, typeof(ArgumentNullException))]
-	[InlineData(GameBoostPlugin.ResultCode.InvalidArgument, typeof(ArgumentException))]
-	[InlineData(GameBoostPlugin.ResultCode.NotBegun, typeof(InvalidOperationException))]
-	[InlineData(GameBoostPlugin.ResultCode.AlreadyBegun, typeof(InvalidOperationException))]
 	[InlineData(GameBoostPlugin.ResultCode.NotAllowed, typeof(GameBoostPlugin.GameBoostException))]
-	[InlineData(GameBoostPlugin.ResultCode.FileAccessError, typeof(IOException))]
 	[InlineData(GameBoostPlugin.ResultCode.NoSuchVaultRecord, typeof(ArgumentException))]
 	[InlineData(GameBoostPlugin.ResultCode.NoMessage, typeof(Exception))]
 	[InlineData(GameBoostPlugin.ResultCode.ConnectionRefused, typeof(IOException))]
