@@ -33,7 +33,7 @@ public class GameJobTests : TestScene
 	static void Launch(string server = null, int seed = 0)
 	{
 		GameScene.Build(EngineDriver.PersistentDataPath, server ?? Shipped);
-		GameObject.Find("Game").GetComponent<Game>().SlotPrefab.GetComponent<Slot>().seed = seed;
+		Slot.Instance.seed = seed;
 		Run(1);
 	}
 
@@ -138,7 +138,7 @@ public class GameJobTests : TestScene
 	public void SpinDebitsTheTotalBetSetWithTheBetAndLinesButtonsAndPaysTheWin()
 	{
 		Saved(100000);
-		Launch(seed: 1);
+		Launch(seed: 3);
 		Assert.Equal(new[] { "5", "100", "500" }, new[] { One("Lines"), One("BetPerLine"), One("TotalBet") });
 		Tap("BetUpButton");
 		Tap("LinesDownButton");
@@ -314,7 +314,7 @@ public class GameJobTests : TestScene
 	public void AnalyticsSendTheSessionsStatsOnFocusOffAndQuitAndTheBustout()
 	{
 		Saved(100);
-		Launch(seed: 2);
+		Launch(seed: 12);
 		EngineDriver.Focus(false);
 		Assert.Contains("WTA event Game/End spins=0 rebuy_amt=0 total_bet_amt=0 total_won=0 end_balance=100\n", Log.ToString());
 		EngineDriver.Focus(true);

@@ -111,7 +111,6 @@ public class Slot : MonoBehaviour
 		refs.credits.slot = this;
 		refs.credits.credits = PlayerPrefs.GetInt("slot_credits", 0);
 		refs.credits.linesPlayed = lines.Count;
-		rng = seed != 0 ? new System.Random(seed) : null;
 		stops = new int[reels.Count];
 		cells = new SlotSymbol[reels.Count, reelHeight];
 		for (int r = 0; r < reels.Count; r++)
@@ -136,7 +135,7 @@ public class Slot : MonoBehaviour
 		c.Set(c.credits - spinBet);
 		c.lastWin = 0;
 		for (int r = 0; r < reels.Count; r++)
-			stops[r] = rng != null ? rng.Next(reels[r].Length) : Math.Min((int)(UnityEngine.Random.value * reels[r].Length), reels[r].Length - 1);
+			stops[r] = seed != 0 ? (rng ??= new System.Random(seed)).Next(reels[r].Length) : Math.Min((int)(UnityEngine.Random.value * reels[r].Length), reels[r].Length - 1);
 		landed = 0;
 		timer = 0;
 		if (OnSpinBegin != null) OnSpinBegin(new SlotWinData());
