@@ -79,7 +79,7 @@ public static class Program
 					button.SendMessage("SimulateClick");
 				break;
 			case "wait":
-				if (!double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds))
+				if (!double.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds) || !double.IsFinite(seconds))
 					goto default;
 				waitUntil = now + seconds;
 				break;
