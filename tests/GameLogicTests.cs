@@ -40,13 +40,6 @@ public class GameLogicTests : TestScene
 		return go;
 	}
 
-	static TextContainer TextField(string name, Transform parent)
-	{
-		GameObject go = Child(name, parent);
-		go.AddComponent<tk2dTextMesh>();
-		return go.AddComponent<TextContainer>();
-	}
-
 	static string Text(Component c) { return c.GetComponent<tk2dTextMesh>().text; }
 
 	static void Frame() { EngineDriver.Frame(1f / 60); }
