@@ -79,6 +79,7 @@ public class PluginJobTests : TestScene
 		Run(0.1f);
 
 		Assert.Equal(players[0], Plugin.GetPRSPlayerId(tokens[0]));
+		Assert.DoesNotContain(tokens[0], Log.ToString());
 		Assert.Equal(new[] { "auth InvalidArgument" }, seen);
 		var e = Assert.Throws<GameBoostPlugin.GameBoostException>(() => Plugin.GetPRSPlayerId("not a token"));
 		Assert.Equal(ResultCode.InvalidAuth, e.ResultCode);
@@ -160,11 +161,13 @@ public class PluginJobTests : TestScene
 
 		helper.NotifyEventOccurred("sale");
 		Run(0.1f);
+		// A finger resting on the image selects nothing; lifting it selects once.
+		EngineDriver.Hold(Screen.width / 2, Screen.height / 2);
+		Run(0.1f);
+		Assert.Equal(new[] { "displayed" }, seen);
 		EngineDriver.Tap(Screen.width / 2, Screen.height / 2);
 		Run(1.2f);
-		Assert.Equal("displayed", seen[0]);
-		Assert.Equal("iap_transaction {\"product_sku\": \"com.valdefen.wildwestslots.300ksale\", \"quantity\": 1}", seen[1]);
-		Assert.Equal("closed", seen[seen.Count - 1]);
+		Assert.Equal(new[] { "displayed", "iap_transaction {\"product_sku\": \"com.valdefen.wildwestslots.300ksale\", \"quantity\": 1}", "closed" }, seen);
 		Assert.False(helper.IsShowingMessage());
 
 		// A tap beside the image selects nothing; the caller closes the message.

@@ -420,7 +420,7 @@ namespace ValdeFen.GameBoost
 		/// <param name="jsonStr">A JSON-encoded string containing the parameters.</param>
 		public void OnPRSAuthSuccess(string jsonStr)
 		{
-			LogToConsole("OnPRSAuthSuccess called: " + jsonStr);
+			LogToConsole("OnPRSAuthSuccess called");
 
 			if (PRSAuthSuccessDelegate != null)
 			{

@@ -551,6 +551,9 @@ namespace ValdeFen.GameBoost
 		// You should probably make this call asynchronously from within C#.
 		public long GetPRSPlayerId(string prsAuthToken)
 		{
+			if (!PlatformSupported)
+				return 0;
+
 			long playerId;
 			HandleResultCode(NativeMethodsHelper.Instance.GameBoost_PRS_GetPlayerId(prsAuthToken, prsAuthToken.Length, out playerId));
 			return playerId;

@@ -162,7 +162,11 @@ namespace ValdeFen.GameBoost
         private void InternalClose()
         {
             messageImageIndex = -1;
+            if (messageTextures != null)
+                foreach (Texture2D texture in messageTextures)
+                    Destroy(texture);
             messageTextures = null;
+            Destroy(messageBackdropTexture);
             messageBackdropTexture = null;
             messageImages = null;
             state = EState.KStateNotInUse;
@@ -254,13 +258,17 @@ namespace ValdeFen.GameBoost
             {
                 for (int i = 0; i < Input.touchCount; i++)
                 {
+                    if (Input.touches[i].phase != TouchPhase.Ended)
+                        continue;
+
                     Vector2 position = Input.touches[i].position;
                     internalClick(messageImageIndex,
                         (int)((position.x - messageRect.x) / messageScale),
-                        (int)((position.y - messageRect.y) / messageScale));
+                        (int)((Screen.height - 1 - position.y - messageRect.y) / messageScale));
                 }
 
-                if (Input.GetMouseButtonUp(0))
+                // A lifted touch also reads as the mouse button going up; it was clicked above.
+                if (Input.touchCount == 0 && Input.GetMouseButtonUp(0))
                 {
                     internalClick(messageImageIndex,
                         (int)((Input.mousePosition.x - messageRect.x) / messageScale),

@@ -13,6 +13,7 @@ namespace UnityEngine
 	{
 		static string dataPath;
 		internal static Vector3? tap;
+		internal static TouchPhase tapPhase;
 
 		// A fresh scene, as when Unity loads one: every object gone (OnDisable, OnDestroy) but those kept by
 		// DontDestroyOnLoad, time 0, nothing pending, PlayerPrefs reloaded.
@@ -59,7 +60,10 @@ namespace UnityEngine
 		public static GameObject Prefab(string name) { return new GameObject(name) { isPrefab = true }; }
 
 		// A touch at (x, y) during the next frame, also seen as the mouse button going up.
-		public static void Tap(float x, float y) { tap = new Vector3(x, y, 0); }
+		public static void Tap(float x, float y) { tap = new Vector3(x, y, 0); tapPhase = TouchPhase.Ended; }
+
+		// A finger resting at (x, y) during the next frame: the mouse button stays down.
+		public static void Hold(float x, float y) { tap = new Vector3(x, y, 0); tapPhase = TouchPhase.Stationary; }
 	}
 
 	internal static class Engine
@@ -101,6 +105,7 @@ namespace UnityEngine
 			Time.deltaTime = seconds;
 			Time.time += seconds;
 			Input.tap = EngineDriver.tap;
+			Input.phase = EngineDriver.tapPhase;
 			EngineDriver.tap = null;
 			List<MonoBehaviour> all = Behaviours();
 			foreach (MonoBehaviour mb in all)

@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in (see the README): the engine's static services. The screen is a
-// 1280x720 touchscreen driven by EngineDriver.Tap, nothing is drawn, PlayerPrefs live in a file.
+// 1280x720 touchscreen driven by EngineDriver.Tap and Hold, nothing is drawn, PlayerPrefs live in a file.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -133,23 +133,28 @@ namespace UnityEngine
 		public static Resolution[] resolutions { get { return new[] { new Resolution { width = width, height = height } }; } }
 	}
 
+	public enum TouchPhase { Stationary, Ended }
+
 	public struct Touch
 	{
 		public Vector2 position { get; internal set; }
+
+		public TouchPhase phase { get; internal set; }
 	}
 
-	// One touch, also seen as the mouse, during the frame after EngineDriver.Tap.
+	// One touch, also seen as the mouse, during the frame after EngineDriver.Tap or Hold.
 	public static class Input
 	{
 		internal static Vector3? tap;
+		internal static TouchPhase phase;
 
 		public static int touchCount { get { return tap.HasValue ? 1 : 0; } }
 
-		public static Touch[] touches { get { return tap.HasValue ? new[] { new Touch { position = tap.Value } } : new Touch[0]; } }
+		public static Touch[] touches { get { return tap.HasValue ? new[] { new Touch { position = tap.Value, phase = phase } } : new Touch[0]; } }
 
 		public static Vector3 mousePosition { get { return tap ?? Vector3.zero; } }
 
-		public static bool GetMouseButtonUp(int button) { return button == 0 && tap.HasValue; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && tap.HasValue && phase == TouchPhase.Ended; }
 	}
 
 	// Nothing is drawn.
