@@ -299,15 +299,24 @@ public class GameLogicTests : TestScene
 		Run(0.05f);
 		Assert.Equal(3, Count("Interstitial LoadAd"));
 
+		// With banners removed, interstitials still show and are replaced after close.
+		ads.ShowBannerAds();
+		Frame();
+		ads.RemoveBannerAds();
+		ads.ShowInterstitial();
+		Run(0.05f);
+		Assert.Equal(3, Count("Interstitial Show"));
+		Assert.Equal(4, Count("Interstitial LoadAd"));
+
 		// Removed: the loaded ad goes, none shows, and none loads after a restart.
 		ads.RemoveInterstitialAds();
-		Assert.Equal(3, Count("Interstitial Destroy"));
+		Assert.Equal(4, Count("Interstitial Destroy"));
 		ads.ShowInterstitial();
 		EngineDriver.NewScene();
 		Ads();
 		Run(0.1f);
-		Assert.Equal(2, Count("Interstitial Show"));
-		Assert.Equal(3, Count("Interstitial LoadAd"));
+		Assert.Equal(3, Count("Interstitial Show"));
+		Assert.Equal(4, Count("Interstitial LoadAd"));
 		Assert.False(AdManager.Instance.InterstitialAdsEnabled);
 	}
 

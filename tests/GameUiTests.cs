@@ -119,7 +119,7 @@ public class GameUiTests : TestScene
 	[Fact]
 	public void DialogInterfaceHidesBeyondEachEdgeAndLogsEachSlide()
 	{
-		Cam(0, 5, 2);
+		Camera cam = Cam(0, 5, 2);
 		var dlg = NewDialog<DialogInterface>("Dialog");
 		dlg.frame.position = V(3, 3);
 		dlg.location = Dialog.Location.CENTER;
@@ -141,6 +141,13 @@ public class GameUiTests : TestScene
 			Assert.Equal("0 0 0", S(dlg.frame.position));
 		}
 		Assert.Contains("NOW SHOWING", Log.ToString());
+
+		// Beside the view wherever the camera stands.
+		cam.transform.position = V(30, 0, -10);
+		dlg.Show();
+		Assert.Equal("18 0 0", S(dlg.frame.position));
+		Frame(0.6f);
+		Assert.Equal("30 0 0", S(dlg.frame.position));
 	}
 
 	[Fact]
@@ -358,6 +365,10 @@ public class GameUiTests : TestScene
 		Assert.Equal(0.1f, src[0].volume, 3);	// back at full volume for the next play
 		Frame(10);
 		Assert.False(src[0].isPlaying || src[1].isPlaying);
+		player.PlayMusic();	// the paused theme goes on
+		Frame(0.1f);
+		Assert.True(src[0].isPlaying);
+		Assert.False(src[1].isPlaying);
 
 		EngineDriver.Quit();
 		EngineDriver.NewScene();
@@ -396,6 +407,15 @@ public class GameUiTests : TestScene
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("sfxVolume", 0));
 		sfx.StopClip(reels);
 		Assert.False(playing.isPlaying);
+
+		// Back in the pool, that source plays a one-shot; stopping the clip stops the loop started next.
+		Frame(0.1f);
+		sfx.PlayClip(new AudioClip("click", 1));
+		sfx.PlayClipLooping(reels);
+		AudioSource loop = Array.Find(src, s => s != playing);
+		sfx.StopClip(reels);
+		Assert.False(loop.isPlaying);
+		Assert.True(playing.isPlaying);
 	}
 
 	static FloatingObject FloatingPrefab()
@@ -463,6 +483,12 @@ public class GameUiTests : TestScene
 		Assert.True(fx.activeSelf);
 		Frame(0.3f);
 		Assert.True(fx == null);
+
+		// Scaled before its Start: from the values it was made with, once.
+		var smoke = Obj("Smoke").AddComponent<ParticleSystem>();
+		smoke.gameObject.AddComponent<FXContainer>().UniformScale = 2;
+		Frame(0.1f);
+		Assert.Equal("2 10", S(smoke.startSize, smoke.startSpeed));
 	}
 
 	[Fact]
@@ -539,6 +565,7 @@ public class GameUiTests : TestScene
 		Assert.False(For([iOS, Android, GameCircle], []).activeSelf);
 		Assert.False(For([GooglePlay], [iOS, GooglePlay]).activeSelf);
 		Assert.True(For([iOS], [], true) == null);
+		Assert.True(For([GooglePlay], [], true) != null);
 	}
 
 	[Fact]
@@ -571,6 +598,8 @@ public class GameUiTests : TestScene
 		Assert.Equal("7 2 0 2 2 0", S(all.center.x, all.center.y, all.center.z, all.size.x, all.size.y, all.size.z));
 		Bounds alone = parent.transform.GetContentBounds(false);
 		Assert.Equal("5 0 0 0", S(alone.center.x, alone.center.y, alone.center.z, alone.size.x));
+		Bounds none = Obj("Empty", parent.transform).transform.GetContentBounds();	// no mesh below it
+		Assert.Equal("5 0 0 0", S(none.center.x, none.center.y, none.center.z, none.size.x));
 	}
 
 	[Fact]

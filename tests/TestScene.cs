@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using ValdeFen.GameBoost;
@@ -18,14 +17,8 @@ public abstract class TestScene : IDisposable
 	{
 		EngineDriver.PersistentDataPath = Directory.CreateTempSubdirectory("scene").FullName;
 		EngineDriver.NewScene();
-		// Tests share one process: no plugin session is left open by an earlier test, nor a handler of a destroyed
-		// object on the slot's static events (InsufficientCreditsDialog never takes its own off).
+		// Tests share one process: no plugin session is left open by an earlier test.
 		EndAnySession();
-		foreach (FieldInfo field in typeof(Slot).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-			if (field.GetValue(null) is Delegate handlers)
-				foreach (Delegate handler in handlers.GetInvocationList())
-					if (handler.Target is UnityEngine.Object target && target == null)
-						field.SetValue(null, Delegate.Remove((Delegate)field.GetValue(null), handler));
 		Console.SetOut(Log);
 	}
 

@@ -156,6 +156,9 @@ public class AdManager : MonoBehaviour
 				}
 			}
 		} catch (System.Exception e) {
+		} finally {
+			if (cursor != null)
+				cursor.Call ("close");
 		}
 		return value;
 	}
@@ -331,7 +334,9 @@ public class AdManager : MonoBehaviour
 		if (bannerView != null) {
 			bannerView.Hide ();
 			bannerView.Destroy ();
-			gameObject.SetActive (false);
+			// Disabling detaches the interstitial handlers too, so only once those are removed as well.
+			if (!InterstitialAdsEnabled)
+				gameObject.SetActive (false);
 			bannerView = null;
 		}
 	}

@@ -109,13 +109,12 @@ public class Dialog : MonoBehaviour
                 break;
 
             case OffscreenLocation.RIGHT:
-                // Half the view width is orthographicSize times aspect; this x is measured from
-                // world 0, not from the camera's x.
-                offscreenPos = new Vector3(Camera.main.orthographicSize * Camera.main.aspect + frameBounds.extents.x, Camera.main.transform.position.y, frame.position.z);
+                // Half the view width is orthographicSize times aspect, measured from the camera's x.
+                offscreenPos = new Vector3(Camera.main.transform.position.x + Camera.main.orthographicSize * Camera.main.aspect + frameBounds.extents.x, Camera.main.transform.position.y, frame.position.z);
                 break;
 
             case OffscreenLocation.LEFT:
-                offscreenPos = new Vector3(-Camera.main.orthographicSize * Camera.main.aspect - frameBounds.extents.x, Camera.main.transform.position.y, frame.position.z);
+                offscreenPos = new Vector3(Camera.main.transform.position.x - Camera.main.orthographicSize * Camera.main.aspect - frameBounds.extents.x, Camera.main.transform.position.y, frame.position.z);
                 break;
 
         }

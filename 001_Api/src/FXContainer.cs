@@ -42,7 +42,8 @@ public class FXContainer : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		InitSystems();
+		if( psysStartStates.Empty() )
+			InitSystems();
 		UpdateSystems();
 		
 		if( AutoDestructTime > 0 )

@@ -232,7 +232,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	public bool CanBet(){
-		return Slot.Instance.refs.credits.totalCredits() > Slot.Instance.betsPerLine[0].value;
+		return Slot.Instance.refs.credits.totalCredits() >= Slot.Instance.betsPerLine[0].value;
 	}
 	
 	public void BustOutCheck(){

@@ -167,14 +167,15 @@ public static class GameObjectExtensions {
 			{
 				Transform c = t.GetChild(i);
 				
-				if (t.gameObject.activeSelf)
+				if (c.gameObject.activeSelf)
 					GetRendererBoundsInChildren (rootWorldToLocal, minMax, c, true);
 			}
 		}
 	}
 	
 	/// <summary>
-	/// With no renderer and children excluded, the result is a zero-size box at the world position.
+	/// With no renderer and children excluded, or no mesh in the tree, the result is a zero-size box at
+	/// the world position.
 	/// Otherwise the identity matrix leaves the corners in world space.
 	/// </summary>
 	public static Bounds GetContentBounds(this Transform transform, bool bIncludeChildrenInBounds = true)
@@ -188,6 +189,9 @@ public static class GameObjectExtensions {
 		Vector3[] minMax = new Vector3[] { min, max };
 		
 		GetRendererBoundsInChildren(Matrix4x4.identity, minMax, transform, bIncludeChildrenInBounds);
+		
+		if (minMax[0].x > minMax[1].x)
+			return new Bounds(transform.position, Vector3.zero);
 		
 		return new Bounds((minMax[1] + minMax[0]) / 2, minMax[1] - minMax[0]);
 	}

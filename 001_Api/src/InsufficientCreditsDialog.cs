@@ -7,6 +7,10 @@ public class InsufficientCreditsDialog : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 	
+	void OnDestroy () {
+		Slot.OnSpinInsufficentCredits -= CheckShow;
+	}
+	
 	private void CheckShow(){
 		if (Game.Instance.CanBet()){
 			DialogInterface di = (DialogInterface)GetComponent(typeof(DialogInterface));

@@ -98,13 +98,14 @@ public class MusicPlayer : MonoBehaviour
 			Fadetween.complete();
 		running = true;
 		BaseVolume = baseVolumeReset;
-		if(audioSources[flip].clip==null)
+		// flip names the source the next clip goes to; the current track is on the other.
+		if(audioSources[1-flip].clip==null)
 		{
 			nextEventTime=-1;
 		}
 		else
 		{
-			audioSources[flip].Play();
+			audioSources[1-flip].Play();
 		}
 	}
 

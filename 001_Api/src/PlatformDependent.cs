@@ -46,7 +46,7 @@ public class PlatformDependent : MonoBehaviour
 
 
 		gameObject.SetActive(bActive);
-		if(bDestroy)
+		if(bDestroy && !bActive)
 			Destroy(gameObject);
 	}
 					

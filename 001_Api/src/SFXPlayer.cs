@@ -97,6 +97,7 @@ public class SFXPlayer : MonoBehaviour
 	{
 		AudioSource audio = GetAudioSource();
 		audio.pitch = pitch;
+		audio.clip = null;	// a pooled source may still hold a looping clip that StopClip looks for
 		audio.PlayOneShot(ac);
 		
 		playingAudioSources.Add(audio);

@@ -56,6 +56,8 @@ namespace UnityEngine
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return (ReturnType)Reach(methodName, args); }
 
+		public void Call(string methodName, params object[] args) { Reach(methodName, args); }
+
 		public FieldType Get<FieldType>(string fieldName) { return (FieldType)Reach(fieldName, null); }
 
 		public void CallStatic(string methodName, params object[] args) { Reach(methodName, args); }
