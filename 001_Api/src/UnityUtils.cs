@@ -26,9 +26,8 @@ public class UnityUtils {
 
 	/// <summary>
 	/// Each mesh's box corners go through rootWorldToLocal * localToWorld, so every point lands in
-	/// the root's local space. minMax[0] and minMax[1] are widened in place. This node's mesh is
-	/// counted before the activeSelf check, so an inactive node still adds its own box but its
-	/// subtree is skipped.
+	/// the root's local space. minMax[0] and minMax[1] are widened in place. The node's own mesh is
+	/// counted; an inactive child is skipped with its subtree.
 	/// </summary>
 	private static void GetRendererBoundsInChildren(Matrix4x4 rootWorldToLocal, Vector3[] minMax, Transform t)
 	{
@@ -51,21 +50,24 @@ public class UnityUtils {
 		{
 			Transform c = t.GetChild(i);
 
-			if (t.gameObject.activeSelf)
+			if (c.gameObject.activeSelf)
 				GetRendererBoundsInChildren (rootWorldToLocal, minMax, c);
 		}
 	}
 	
 	public static Bounds GetRenderBounds(Transform transform)
 	{
-		// The sentinels mean the first corner found sets both ends; with no mesh anywhere they are
-		// never replaced and the result is built from them.
+		// The sentinels mean the first corner found sets both ends; with no mesh anywhere the
+		// result is a zero-size box at the root's origin.
 		Vector3 max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
 		Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
 		
 		Vector3[] minMax = new Vector3[] { min, max };
 		
 		GetRendererBoundsInChildren(transform.worldToLocalMatrix, minMax, transform);
+		
+		if (minMax[0].x > minMax[1].x)
+			return new Bounds(Vector3.zero, Vector3.zero);
 		
 		// Example: min (-1,0,0) and max (3,2,0) give center (1,1,0) and size (4,2,0).
 		return new Bounds((minMax[1] + minMax[0]) / 2, minMax[1] - minMax[0]);
