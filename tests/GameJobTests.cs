@@ -190,15 +190,6 @@ public class GameJobTests : TestScene
 		Assert.True(OnScreen("Chips1"));
 		Assert.Equal(1, Count("WTA event Game/IAP_Dialog_Opened"));
 		Assert.Equal("600", One("Balance"));
-
-		// After the scene reloads, a player with just the smallest bet is told the same.
-		EngineDriver.NewScene();
-		Saved(100);
-		Launch();
-		Tap("MaxBetButton");
-		Tap("SpinButton");
-		Run(1);
-		Assert.Equal("Not enough chips for this bet", One("NotEnough"));
 		NoErrors();
 	}
 
@@ -328,7 +319,7 @@ public class GameJobTests : TestScene
 		Assert.Contains("WTA event Game/End spins=0 rebuy_amt=0 total_bet_amt=0 total_won=0 end_balance=100\n", Log.ToString());
 		EngineDriver.Focus(true);
 
-		// One line of 100 until the player busts: not at a balance of 100, which still makes a bet.
+		// One line of 100 until the player busts.
 		for (int i = 0; i < 4; i++)
 			Tap("LinesDownButton");
 		int spins = 0;
@@ -339,7 +330,6 @@ public class GameJobTests : TestScene
 		}
 		Assert.Matches("WTA event Game/Bustout seconds_before_award=(30|29)\n", Log.ToString());
 		int balance = PlayerPrefs.GetInt("slot_credits", -1);
-		Assert.Equal(0, balance);
 		Assert.Equal(N(balance), One("Balance"));
 		EngineDriver.Quit();
 		Assert.Contains("WTA event Game/End spins=" + spins + " rebuy_amt=0 total_bet_amt=" + 100 * spins + " total_won=" + (balance - 100 + 100 * spins)

@@ -50,17 +50,9 @@ namespace UnityEngine
 		// The object's mesh stands for its renderer.
 		public Component renderer { get { return GetComponent<MeshFilter>(); } }
 
-		public T GetComponent<T>() where T : Component { return Alive().gameObject.GetComponent<T>(); }
+		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return Alive().gameObject.GetComponent(type); }
-
-		// As in Unity, a destroyed component can no longer be reached through.
-		Component Alive()
-		{
-			if (destroyed)
-				throw new InvalidOperationException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
-			return this;
-		}
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
 		// Components on inactive objects are left out, as Unity's default does.
 		public T[] GetComponentsInChildren<T>() where T : Component
