@@ -126,8 +126,9 @@ namespace ValdeFen.GameBoost
             }
             finally
             {
-                // Release the memory we allocated for MarshalPlayerReferences (each structure's
-                // string copy, then the buffer).  We need to do this afterward as the API makes a copy of the data.
+                // Release the memory we allocated for MarshalPlayerReferences: each structure's
+                // string copy, then the buffer.  We need to do this afterward as the API makes a
+                // copy of the data.
                 foreach (IntPtr ptr in ptrs)
                     Marshal.DestroyStructure(ptr, typeof(PlayerReference));
                 Marshal.FreeHGlobal(pBuffer);
