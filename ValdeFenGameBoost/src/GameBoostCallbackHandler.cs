@@ -476,12 +476,12 @@ namespace ValdeFen.GameBoost
 
 			if (AppVersionFoundDelegate != null)
 			{
-				Dictionary<string, object> configData = (Dictionary<string, object>)Json.Deserialize(jsonStr);
-				bool fromNetwork = ((long)configData["fromNetwork"] != 0);
-				string installedVersion = (string)configData["installedVersion"];
-				string bestVersion = (string)configData["bestVersion"];
-				string updateURL = (string)configData["updateURL"];
-				string message = (string)configData["message"];
+				Dictionary<string, object> versionData = (Dictionary<string, object>)Json.Deserialize(jsonStr);
+				bool fromNetwork = ((long)versionData["fromNetwork"] != 0);
+				string installedVersion = (string)versionData["installedVersion"];
+				string bestVersion = (string)versionData["bestVersion"];
+				string updateURL = (string)versionData["updateURL"];
+				string message = (string)versionData["message"];
 
 				AppVersionFoundDelegate(fromNetwork, installedVersion, bestVersion, updateURL, message);
 			}

@@ -75,7 +75,7 @@ namespace ValdeFen.GameBoost
                 int resultCode = NativeMethodsHelper.Instance.GameBoost_Multiplayer_GetEventAsJSON(pEvent, out pEventInJson, out eventSize);
                 GameBoostPlugin.HandleResultCode(resultCode);
 
-                if (resultCode == 0)
+                if (resultCode == (int)GameBoostPlugin.ResultCode.Success)
                 {
                     return Marshal.PtrToStringAnsi(pEventInJson);
                 }

@@ -164,19 +164,19 @@ namespace ValdeFen.GameBoost
 			if (!PlatformSupported)
 				return;
 
-			int isEmbeddedPlatform = 0;
+			int logToUnity = 0;
 			if (Application.platform == RuntimePlatform.OSXEditor ||
 				Application.platform == RuntimePlatform.WindowsEditor)
-				isEmbeddedPlatform = 1;
+				logToUnity = 1;
 
-			NativeMethodsHelper.Instance.GameBoost_Unity_Init(isEmbeddedPlatform);
+			NativeMethodsHelper.Instance.GameBoost_Unity_Init(logToUnity);
 
 			if (Application.platform != RuntimePlatform.Android &&
 				Application.platform != RuntimePlatform.IPhonePlayer)
 			{
 				string platformOSVersion = Environment.OSVersion.Version.ToString();
-				long platformConnectionSpeed = 0;
-				string platformConnectionType = string.Empty;
+				long platformInstallTime = 0;
+				string platformStore = string.Empty;
 
 				int displayWidth = 0;
 				int displayHeight = 0;
@@ -201,8 +201,8 @@ namespace ValdeFen.GameBoost
 				string platformPluginVersion = currentAssemblyInfo.FileVersion;
 
 				NativeMethodsHelper.Instance.GameBoost_Unity_SetPlatformData(platformOSVersion, platformOSVersion.Length,
-					platformConnectionType, platformConnectionType.Length,
-					platformConnectionSpeed, displayWidth, displayHeight,
+					platformStore, platformStore.Length,
+					platformInstallTime, displayWidth, displayHeight,
 					platformPluginVersion, platformPluginVersion.Length);
 
 				string platformCountry = string.Empty;
@@ -376,7 +376,7 @@ namespace ValdeFen.GameBoost
 			HandleResultCode(NativeMethodsHelper.Instance.GameBoost_SetOverrideLanguage(overrideLanguage, overrideLanguage != null ? overrideLanguage.Length : 0));
 		}
 
-		public void SetOverrideCountry(int overrideTimeZoneMs)
+		public void SetOverrideTimeZoneMs(int overrideTimeZoneMs)
 		{
 			if (!PlatformSupported)
 				return;

@@ -245,7 +245,7 @@ namespace ValdeFen.GameBoost
         private void internalClick(int imageIndex, int x, int y)
         {
             GameBoostPlugin.InGameMessagingClickResult result = GameBoostPlugin.Instance.InGameMessaging_NotifyImageClicked(imageIndex, x, y);
-            if (result.resultCode == 0 && ActionSelectedDelegate != null)
+            if (result.resultCode == (int)GameBoostPlugin.ResultCode.Success && ActionSelectedDelegate != null)
                 ActionSelectedDelegate(result.action, result.data);
         }
 
@@ -316,7 +316,7 @@ namespace ValdeFen.GameBoost
             {
                 for (int i = 0; i < messageImages.Length; i++)
                 {
-                    float scale = System.Math.Min((float)Screen.width / (float)messageImages[i].width, (float)Screen.height / (float)messageImages[i].height);
+                    float scale = System.Math.Min((float)Screen.width / messageImages[i].width, (float)Screen.height / messageImages[i].height);
                     int area = (int)(scale * messageImages[i].width) * (int)(scale * messageImages[i].height);
                     if (bestArea < area)
                     {

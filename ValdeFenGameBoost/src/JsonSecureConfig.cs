@@ -13,7 +13,7 @@ namespace ValdeFen.GameBoost
             OnlineValue
         }
 
-        private string _strValue;
+        private string _lastConfigsJson;
 
         private Dictionary<string, Dictionary<string, object>> _parsedValues = new Dictionary<string, Dictionary<string, object>>();
 
@@ -41,9 +41,9 @@ namespace ValdeFen.GameBoost
         {
             lock (_lock)
             {
-                if (multipleConfigsJson != _strValue && ParseMultiple(multipleConfigsJson))
+                if (multipleConfigsJson != _lastConfigsJson && ParseMultiple(multipleConfigsJson))
                 {
-                    _strValue = multipleConfigsJson;
+                    _lastConfigsJson = multipleConfigsJson;
                 }
             }
         }
