@@ -55,16 +55,14 @@ public class AdManager : MonoBehaviour
 		get {
 			// The default of 1 keeps banners on until RemoveBannerAds writes 0; any value other
 			// than 1 counts as off.
-			int val = PlayerPrefs.GetInt (BannerAdsEnabledKey, 1);
-			return val == 1;
+			return PlayerPrefs.GetInt (BannerAdsEnabledKey, 1) == 1;
 		}
 	}
 
 	public bool InterstitialAdsEnabled
 	{
 		get {
-			int val = PlayerPrefs.GetInt (InterstitialAdsEnabledKey, 1);
-			return val == 1;
+			return PlayerPrefs.GetInt (InterstitialAdsEnabledKey, 1) == 1;
 		}
 	}
 
@@ -231,8 +229,7 @@ public class AdManager : MonoBehaviour
 		adRequestBuilder.AddExtra ("isrc", isrc);
 		adRequestBuilder.AddExtra ("wti", wti);
 
-		AdRequest request = adRequestBuilder.Build ();
-		return request;
+		return adRequestBuilder.Build ();
 	}
 
 	public void ShowInterstitial ()

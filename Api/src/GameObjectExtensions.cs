@@ -47,10 +47,10 @@ public static class GameObjectExtensions {
 	/// The search starts at the transform itself, so a component on it wins over any ancestor's. It
 	/// returns null when no ancestor has one.
 	/// </summary>
-	public static T GetOuterOfType<T>(this Transform go) where T : Component
+	public static T GetOuterOfType<T>(this Transform transform) where T : Component
 	{
 		T c;
-		for (Transform t = go.transform; t != null; t = t.parent) {
+		for (Transform t = transform; t != null; t = t.parent) {
 			c = t.GetComponent<T>();
 			if( c != null ) return c;
 		}
@@ -217,8 +217,8 @@ public static class GameObjectExtensions {
 			yield return new WaitForSeconds(delay);
 		}
 	
-		Type instance = behaviour.GetType();
-		MethodInfo mthd = instance.GetMethod(method);
+		Type type = behaviour.GetType();
+		MethodInfo mthd = type.GetMethod(method);
 	
 		mthd.Invoke(behaviour, new object[] {options});
 	

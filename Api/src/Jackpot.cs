@@ -15,13 +15,11 @@ public class Jackpot : MonoBehaviour {
 	
 	public void PlayJackpot()
 	{
-		GameObject go = transform.gameObject;
-		go.SetActive(true);
+		gameObject.SetActive(true);
 	}
 	
 	public void StopJackpot()
 	{
-		GameObject go = transform.gameObject;
-		go.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

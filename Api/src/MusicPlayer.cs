@@ -81,7 +81,7 @@ public class MusicPlayer : MonoBehaviour
 		{
 			GameObject child = new GameObject("Player");
 			child.transform.parent = gameObject.transform;
-			audioSources[i] = child.AddComponent<AudioSource>() as AudioSource;
+			audioSources[i] = child.AddComponent<AudioSource>();
 			audioSources[i].ignoreListenerVolume = true;
 			audioSources[i].volume = _volume * baseVolume;
 		}

@@ -21,7 +21,7 @@ public class PaytableBox : MonoBehaviour {
 	{
 		// First setup the symbol
 		GameObject symbol = Instantiate(Slot.Instance.symbolPrefabs[ Slot.Instance.symbolSets[setIndex].symbols[0] ]) as GameObject;
-		symbol.transform.parent = transform.Find("Symbol").transform;
+		symbol.transform.parent = transform.Find("Symbol");
 		symbol.transform.localPosition = new Vector3(0,0,0);
 		symbol.transform.localScale = symbol.transform.parent.localScale;
 

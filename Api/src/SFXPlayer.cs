@@ -62,7 +62,7 @@ public class SFXPlayer : MonoBehaviour
 	{
 		GameObject child = new GameObject("Player");
 		child.transform.parent = gameObject.transform;
-		AudioSource source = child.AddComponent<AudioSource>() as AudioSource;
+		AudioSource source = child.AddComponent<AudioSource>();
 		source.ignoreListenerVolume = true;
 		source.volume = _volume;
 		audioSources.Add(source);

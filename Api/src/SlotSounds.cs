@@ -118,7 +118,7 @@ public class SlotSounds : MonoBehaviour
 	{
 		// Pitch is 0.5 plus the fraction of lines played: 5 of 20 lines gives 0.75, and all 20
 		// give 1.5.
-		float pitch = 0.5f + (float) lines / (float) Slot.Instance.lines.Count;
+		float pitch = 0.5f + (float) lines / Slot.Instance.lines.Count;
 		SFXPlayer.Instance.PlayClip(changeLinesSound, pitch);
 	}
 
@@ -126,7 +126,7 @@ public class SlotSounds : MonoBehaviour
 	{
 		// Divides by the last betsPerLine entry, treated as the top bet. A bet of 5 with a top of
 		// 10 gives pitch 1.0.
-		float pitch = 0.5f + (float) bet / (float) Slot.Instance.betsPerLine[Slot.Instance.betsPerLine.Count - 1].value;
+		float pitch = 0.5f + (float) bet / Slot.Instance.betsPerLine[Slot.Instance.betsPerLine.Count - 1].value;
 		SFXPlayer.Instance.PlayClip(changeBetSound, pitch);
 	}
 	
@@ -144,7 +144,7 @@ public class SlotSounds : MonoBehaviour
 	{
 	}
 	
-	void OnSpinDone(int totalWon, int timesWin)
+	void OnSpinDone(int totalWon, int totalBet)
 	{
 		// Music started in OnSpinBegin is faded once the spin finishes, whether or not it won.
 		MusicPlayer.Instance.FadeOutMusic(2f, 1f);
@@ -154,7 +154,7 @@ public class SlotSounds : MonoBehaviour
 	{
 		// Each later reel sounds higher. With 5 reels, reel 0 gives pitch 0.5 and reel 4 gives
 		// 1.3.
-		float pitch = 0.5f + (float) reel / (float) Slot.Instance.reels.Count;
+		float pitch = 0.5f + (float) reel / Slot.Instance.reels.Count;
 		SFXPlayer.Instance.PlayClip(stopReelsSound, pitch);
 	}
 	

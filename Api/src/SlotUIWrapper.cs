@@ -58,7 +58,7 @@ public class SlotUIWrapper : MonoBehaviour
 		winText.SetText("0");
 	}
 
-	private void SetWinText(int win, int j)
+	private void SetWinText(int win, int totalBet)
 	{
 		// "N0" formats with group separators and no decimals, so 12500 becomes "12,500" under an
 		// English culture. The second argument is ignored.

@@ -126,8 +126,8 @@ public class UnityUtils {
 	/// Whole seconds since 1970-01-01 UTC, truncated to int.
 	/// </summary>
 	public static int GetCurrentTime() {
-		DateTime sTime = new DateTime(1970, 1, 1);
-		return (int)(DateTime.UtcNow - sTime).TotalSeconds;
+		DateTime epoch = new DateTime(1970, 1, 1);
+		return (int)(DateTime.UtcNow - epoch).TotalSeconds;
 	}
 	
 	/// <summary>
@@ -135,12 +135,12 @@ public class UnityUtils {
 	/// missing package surfaces as a thrown exception, which maps to false.
 	/// </summary>
 	public static bool IsPackageInstalled(string package) {
-		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject context = up.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject context = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject packageManager = context.Call<AndroidJavaObject>("getPackageManager");
 		
 		try {
-			AndroidJavaObject p = packageManager.Call<AndroidJavaObject>("getPackageInfo", package, 0);
+			packageManager.Call<AndroidJavaObject>("getPackageInfo", package, 0);
 		} catch(Exception ex) {
 			return false;
 		}
